@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 
 namespace SkiesOfWW2
 {
@@ -128,7 +126,7 @@ namespace SkiesOfWW2
         /// </summary>
         protected override void Initialize()
         {
-            HIGH_SCORE_FILE = StorageContainer.TitleLocation + "\\highscores.txt";
+            HIGH_SCORE_FILE = Path.Combine(AppContext.BaseDirectory, "highscores.txt");
 
             //Initialize instance variables
             rand = new Random();
