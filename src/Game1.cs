@@ -412,6 +412,8 @@ namespace SkiesOfWW2
                                         TempScore = ListScore;
                                     }
                                 }
+
+                                File.WriteAllLines(HIGH_SCORE_FILE, HighScoreList);
                             }
 
                             State = GameState.GameOver;
