@@ -30,7 +30,7 @@ public class GameTests
     // One Update a frame, however long the test took between frames
     static Game1 NewGame() => new Game1 { IsFixedTimeStep = false };
 
-    // A started game in the Playing state with no enemies near the plane
+    // A started game in the Playing state with no enemies
     static Game1 Playing()
     {
         var game = NewGame();
@@ -38,6 +38,16 @@ public class GameTests
         SetState(game, "Playing");
         Get<List<Vector2>>(game, "EnemyPositions").Clear();
         return game;
+    }
+
+    // Puts an enemy on the plane of a playing game with the given score, and runs the frame
+    static void CrashWith(Game1 game, long score)
+    {
+        SetState(game, "Playing");
+        Set(game, "Score", score);
+        Get<List<Vector2>>(game, "EnemyPositions").Add(Get<Vector2>(game, "PlayerPos"));
+        Frame(game);
+        Assert.Equal("GameOver", State(game));
     }
 
     [Fact]
@@ -150,20 +160,12 @@ public class GameTests
         var list = Get<List<string>>(game, "HighScoreList");
         list.Clear();
         list.AddRange(new[] { "500", "400", "300", "200", "100" });
-        var enemies = Get<List<Vector2>>(game, "EnemyPositions");
 
-        Set(game, "Score", 100L);
-        enemies.Add(Get<Vector2>(game, "PlayerPos"));
-        Frame(game);
-        Assert.Equal("GameOver", State(game));
+        CrashWith(game, 100);
         Assert.False(Get<bool>(game, "newHighScore"));
         Assert.Equal(new[] { "500", "400", "300", "200", "100" }, list);
 
-        SetState(game, "Playing");
-        Set(game, "Score", 350L);
-        enemies.Add(Get<Vector2>(game, "PlayerPos"));
-        Frame(game);
-        Assert.Equal("GameOver", State(game));
+        CrashWith(game, 350);
         Assert.True(Get<bool>(game, "newHighScore"));
         Assert.Equal(new[] { "500", "400", "350", "300", "200" }, list);
         Assert.Contains(Get<List<Explosion>>(game, "Explosions"), e => e.position == Get<Vector2>(game, "PlayerPos"));
@@ -173,12 +175,7 @@ public class GameTests
     public void NewHighScoreIsKeptForTheNextStart()
     {
         File.WriteAllLines(HighScoreFile, new[] { "900", "0", "0", "0", "0" });
-        using (var game = Playing())
-        {
-            Set(game, "Score", 1800L);
-            Get<List<Vector2>>(game, "EnemyPositions").Add(Get<Vector2>(game, "PlayerPos"));
-            Frame(game);
-        }
+        using (var game = Playing()) CrashWith(game, 1800);
         Assert.Equal(new[] { "1800", "900", "0", "0", "0" }, File.ReadAllLines(HighScoreFile));
         using var next = NewGame();
         Frame(next);
