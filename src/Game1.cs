@@ -168,7 +168,11 @@ namespace SkiesOfWW2
                         Writer.Close();
                     }
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    //the file can't be written: play on with five zeros in memory
+                    while (HighScoreList.Count < NUM_HIGH_SCORES) HighScoreList.Add("0");
+                }
             }
             else
             {
@@ -413,7 +417,8 @@ namespace SkiesOfWW2
                                     }
                                 }
 
-                                File.WriteAllLines(HIGH_SCORE_FILE, HighScoreList);
+                                try { File.WriteAllLines(HIGH_SCORE_FILE, HighScoreList); }
+                                catch (Exception) { }   //the file can't be written: the list stays in memory
                             }
 
                             State = GameState.GameOver;

@@ -218,8 +218,21 @@ public class GameTests
         Assert.Equal(new[] { "0", "0", "0", "0", "0" }, File.ReadAllLines(HighScoreFile));
 
         File.WriteAllLines(HighScoreFile, new[] { "5", "4", "3", "2", "1" });
-        using var again = NewGame();
-        Frame(again);
-        Assert.Equal(new[] { "5", "4", "3", "2", "1" }, Get<List<string>>(again, "HighScoreList"));
+        using (var again = NewGame())
+        {
+            Frame(again);
+            Assert.Equal(new[] { "5", "4", "3", "2", "1" }, Get<List<string>>(again, "HighScoreList"));
+        }
+
+        // A file that can't be written: the game plays on with the list in memory
+        File.Delete(HighScoreFile);
+        Directory.CreateDirectory(HighScoreFile);
+        try
+        {
+            using var game = Playing();
+            CrashWith(game, 100);
+            Assert.Equal(new[] { "100", "0", "0", "0", "0" }, Get<List<string>>(game, "HighScoreList"));
+        }
+        finally { Directory.Delete(HighScoreFile); }
     }
 }
