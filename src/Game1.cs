@@ -382,7 +382,7 @@ namespace SkiesOfWW2
                             {
                                 Explosions.Add(new Explosion(EnemyPositions[j].X, EnemyPositions[j].Y));
                                 Bullets.Remove(Bullets[i]);
-                                i = i == 0 ? 0 : i - 1;
+                                i--;
                                 EnemyPositions.Remove(EnemyPositions[j]);
                                 j--;
                                 Score += ENEMY_POINTS;
@@ -456,7 +456,7 @@ namespace SkiesOfWW2
                         if (Explosions[i].Count == 0)
                         {
                             Explosions.Remove(Explosions[i]);
-                            i = i == 0 ? 0 : i - 1;
+                            i--;
                         }
                     }
 
