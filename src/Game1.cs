@@ -307,7 +307,8 @@ namespace SkiesOfWW2
                 case GameState.Playing:
                     if (GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.X != 0)
                     {
-                        PlayerPos.X += GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.X * PLAYER_SPEED;
+                        PlayerPos.X = MathHelper.Clamp(PlayerPos.X + GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.X * PLAYER_SPEED,
+                                                       0, graphics.PreferredBackBufferWidth - PLAYER_WIDTH);
                     }
                     else if (Keyboard.GetState().IsKeyDown(Keys.Left))
                     {
@@ -335,7 +336,8 @@ namespace SkiesOfWW2
 
                     if (GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.Y != 0)
                     {
-                        PlayerPos.Y -= GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.Y * PLAYER_SPEED;
+                        PlayerPos.Y = MathHelper.Clamp(PlayerPos.Y - GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.Y * PLAYER_SPEED,
+                                                       0, graphics.PreferredBackBufferHeight - PLAYER_HEIGHT);
                     }
                     else if (Keyboard.GetState().IsKeyDown(Keys.Up))
                     {
