@@ -466,9 +466,9 @@ namespace SkiesOfWW2
                     {
                         Vector2 Island = Islands[i];
                         Island.Y += ISLAND_SPEED;
-                        if (Island.Y > graphics.PreferredBackBufferHeight + ENEMY_HEIGHT + BULLET_COOLDOWN)
+                        if (Island.Y > graphics.PreferredBackBufferHeight + ISLAND_HEIGHT + 20)
                         {
-                            Island.Y = -rand.Next(300) - ENEMY_HEIGHT;
+                            Island.Y = -rand.Next(300) - ISLAND_HEIGHT;
                             Island.X = rand.Next(graphics.PreferredBackBufferWidth);
                         }
                         Islands[i] = Island;
